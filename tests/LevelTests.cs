@@ -69,7 +69,7 @@ public class LevelTests : Play
     [Fact]
     public void ConcaveOutlineIsCutAndRebuilt()
     {
-        Run("load Level_3");
+        Run("load Level_3", "swipe 3.25 1.25 5.25 -0.75");
         Assert.Equal(3f, MeshArea("Blue"), 4);
         Run("swipe 4.5 -2 4.5 2");
         Assert.Equal(0.5f, MeshArea("Blue_0"), 4);
