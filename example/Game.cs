@@ -78,6 +78,7 @@ public static class Game
         }
         else if (line.Trim() == "key escape")
         {
+            // A second frame starts the scene that the key may have loaded.
             Input.key = KeyCode.Escape;
             Engine.Frame();
             Engine.Frame();
@@ -106,11 +107,12 @@ public static class Game
 
     static bool Found(string name)
     {
-        if (GameObject.Find(name) == null)
+        bool found = GameObject.Find(name) != null;
+        if (!found)
         {
             Engine.Say("no object " + name);
         }
-        return GameObject.Find(name) != null;
+        return found;
     }
 
     static string Colour(GameObject o)

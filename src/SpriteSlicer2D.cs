@@ -29,11 +29,11 @@ public static class SpriteSlicer2D {
             // belongs to the next edge, so a corner is counted once.
             List<int> edges = new List<int>();
             List<float> along = new List<float>();
+            Vector2 d = end - start;
             for (int i = 0; i < outline.Length; i++)
             {
                 Vector2 a = outline[i];
                 Vector2 b = outline[(i + 1) % outline.Length];
-                Vector2 d = end - start;
                 Vector2 e = b - a;
                 float denominator = d.x * e.y - d.y * e.x;
                 if (denominator == 0)
@@ -55,8 +55,8 @@ public static class SpriteSlicer2D {
 
             int first = edges[0];
             int second = edges[1];
-            Vector2 firstCut = start + (end - start) * along[0];
-            Vector2 secondCut = start + (end - start) * along[1];
+            Vector2 firstCut = start + d * along[0];
+            Vector2 secondCut = start + d * along[1];
             List<Vector2> pieceA = new List<Vector2> { firstCut };
             for (int i = first + 1; i <= second; i++)
             {
