@@ -357,9 +357,9 @@ public class MainGameController : MonoBehaviour {
             line.SetPosition(1, mousePos);
             float lineLength = Vector3.Distance(mouseStartPosition, mousePos2D);
             line.material.SetTextureScale("_MainTex", new Vector2(lineLength * 4, 1));
-            // Destroying the component makes line compare as null, so the next press creates a new
-            // line named with the raised counter.
-            Destroy(line);
+            // Destroying the line's object makes line compare as null, so the next press creates a
+            // new line named with the raised counter.
+            Destroy(line.gameObject);
             currLines++;
         } else if (Input.GetMouseButton(0) && line)
         {
