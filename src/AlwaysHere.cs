@@ -112,7 +112,8 @@ public class AlwaysHere : MonoBehaviour {
     private int CountLevels(int progress)
     {
         int count = 0;
-        for (int level = 1; level <= LevelsInStage.Sum(); level++)
+        int levels = LevelsInStage.Sum();
+        for (int level = 1; level <= levels; level++)
         {
             if (PlayerPrefs.GetInt("Level_" + level, 0) >= progress)
             {
