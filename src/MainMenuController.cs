@@ -149,8 +149,7 @@ public class MainMenuController : MonoBehaviour
 
     public void LoadLevelMenu()
     {
-        GameObject tempObj = GameObject.Find("AlwaysHere");
-        tempObj.GetComponent<AlwaysHere>()._noFirstRun = true;
+        GameObject.Find("AlwaysHere").GetComponent<AlwaysHere>()._noFirstRun = true;
         AlwaysHereScrip.PlaySound(7);
         SceneManager.LoadScene("LevelMenu", LoadSceneMode.Single);
     }

@@ -21,8 +21,7 @@ public class StarController : MonoBehaviour {
 
     void Start()
     {
-        int i = new int();
-        i = 0;
+        int i = 0;
         foreach (Image img in Stars)
         {
             if (img.color == GoodColor)
@@ -35,8 +34,7 @@ public class StarController : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        int i = new int();
-        i = 0;
+        int i = 0;
         foreach (Image img in Stars)
         {
             if (img.color == GoodColor)

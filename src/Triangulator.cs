@@ -44,7 +44,7 @@ public class Triangulator
 		// so far are returned.
 		int count = 2 * nv;
 
-		int cnt = 0;;
+		int cnt = 0;
 		for (int m = 0, v = nv - 1; nv > 2; ) {
 			if ((count--) <= 0) {
 				return indices.ToArray();
