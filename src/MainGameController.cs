@@ -138,7 +138,7 @@ public class MainGameController : MonoBehaviour {
     /// Shows the ad only if loading has finished; otherwise nothing happens, and a new request is
     /// made only by a later Start.
     /// </summary>
-    private void AdmobShowScreenBanner()
+    private void AdmobShowInterstitial()
     {
         if (this.interstitial.IsLoaded())
         {
@@ -179,12 +179,12 @@ public class MainGameController : MonoBehaviour {
     /// Plays a sound, shows any loaded ad and reports stage progress, then replaces the scene with
     /// Level_ plus the suffix, e.g. "7" loads Level_7.
     /// </summary>
-    public void NextLevelLoad(string LevelXXX)
+    public void NextLevelLoad(string LevelN)
     {
         AlwaysHereScrip.PlaySound(3);
-        AdmobShowScreenBanner();
+        AdmobShowInterstitial();
         AlwaysHereScrip.CheckAchivement(StageNum, true);
-        SceneManager.LoadScene("Level_" + LevelXXX, LoadSceneMode.Single);
+        SceneManager.LoadScene("Level_" + LevelN, LoadSceneMode.Single);
     }
 
     public void BackToLevelMenu()
@@ -252,7 +252,7 @@ public class MainGameController : MonoBehaviour {
     public void ResetLevel()
     {
         AlwaysHereScrip.PlaySound(5);
-        AdmobShowScreenBanner();
+        AdmobShowInterstitial();
         SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);
     }
 
