@@ -26,14 +26,17 @@ public class SlicedSprite : MonoBehaviour {
         Vector2 min, max;
         Bounds(Outline, out min, out max);
         Vector2 size = max - min;
-        Mesh mesh = new Mesh();
-        mesh.vertices = new Vector3[Outline.Length];
-        mesh.uv = new Vector2[Outline.Length];
+        Vector3[] vertices = new Vector3[Outline.Length];
+        Vector2[] uv = new Vector2[Outline.Length];
         for (int i = 0; i < Outline.Length; i++)
         {
-            mesh.vertices[i] = Outline[i];
-            mesh.uv[i] = new Vector2((Outline[i].x - min.x) / size.x, (Outline[i].y - min.y) / size.y);
+            vertices[i] = Outline[i];
+            uv[i] = new Vector2((Outline[i].x - min.x) / size.x, (Outline[i].y - min.y) / size.y);
         }
+        // Unity's Mesh hands out copies of its arrays, so they are filled first and then assigned.
+        Mesh mesh = new Mesh();
+        mesh.vertices = vertices;
+        mesh.uv = uv;
         mesh.triangles = new Triangulator(Outline).Triangulate();
 
         MeshFilter filter = GetComponent<MeshFilter>();
