@@ -149,7 +149,7 @@ public class MainMenuController : MonoBehaviour
 
     public void LoadLevelMenu()
     {
-        GameObject.Find("AlwaysHere").GetComponent<AlwaysHere>()._noFirstRun = true;
+        AlwaysHereScrip._noFirstRun = true;
         AlwaysHereScrip.PlaySound(7);
         SceneManager.LoadScene("LevelMenu", LoadSceneMode.Single);
     }
